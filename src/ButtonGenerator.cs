@@ -191,7 +191,7 @@ public class ButtonGenerator : MonoBehaviour
             // Integer division: a 1080-pixel screen gives 10, and with a margin of 4 each button
             // sits 40 units lower.
             float screenSize = Screen.height / 100;
-            instantiateVector.y -= screenSize * textMargin;
+            instantiateVector.y += screenSize * textMargin;
             
             // The flag is set after the last button, which lets EpochMode apply a pending switch.
             if (i == nextStateButtons.Length - 1)

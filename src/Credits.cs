@@ -73,6 +73,7 @@ public class Credits : MonoBehaviour
         hasCancelledStoryView = false;
         // Update lerps the music volume down to 0 over the fade-in length while this flag is set.
         lerpingVolume = true;
+        time = 0;
 
         yield return new WaitForSeconds(fadeInAnim.length);
         lerpingVolume = false;
@@ -89,8 +90,7 @@ public class Credits : MonoBehaviour
         if (lerpingVolume)
         {
             // The fraction is time / fadeInAnim.length, e.g. 1s into a 2s clip gives half the
-            // state's volume. time is never reset, so a second special ending starts already
-            // faded.
+            // state's volume.
             musicUpdater.currentMusicState.setVolume(Mathf.Lerp(gameDataUpdater.currentState.stateMusic.musicVolume, 0 ,time / fadeInAnim.length));
             time += Time.deltaTime;
         }
