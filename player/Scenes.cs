@@ -110,7 +110,7 @@ public static class Scenes
         Button button = MakeButton(label, prefabs, 0);
         button.gameObject.AddComponent<InvertColor>();
         var trigger = button.gameObject.AddComponent<ButtonTrigger>();
-        Add<InvertColor>(button.transform.children[0].gameObject, "componentType", InvertColor.ComponentType.text);
+        Add<InvertColor>(button.transform.GetChild(0).gameObject, "componentType", InvertColor.ComponentType.text);
         if (triggersNextState)
         {
             button.onClick.AddPersistentListener(trigger.TriggerNextState);

@@ -96,7 +96,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         public Transform transform;
-        public bool activeSelf = true;
+        public bool activeSelf { get; internal set; } = true;
         internal List<Component> components = new List<Component>();
 
         public GameObject(string name)
@@ -172,8 +172,10 @@ namespace UnityEngine
     public class Transform : Component
     {
         public Vector3 position;
-        public Transform parent;
-        public List<Transform> children = new List<Transform>();
+        public Transform parent { get; private set; }
+        internal List<Transform> children = new List<Transform>();
+
+        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent)
         {
@@ -259,12 +261,7 @@ namespace UnityEngine
         /// </summary>
         public static void LoadScene(string name)
         {
-            foreach (GameObject root in Roots().Where(o => o.activeInHierarchy))
-            {
-                Deactivate(root);
-            }
-            objects.ForEach(o => o.destroyed = true);
-            objects.Clear();
+            Roots().ForEach(DestroyNow);
             coroutines.Clear();
             pendingStarts.Clear();
             sceneName = name;
