@@ -86,8 +86,9 @@ public static class Player
                 items.Add((o.transform.position.y, null, "[" + o.name + "]  (" + Hex(image.color) + ")"));
             }
         }
-        buttons = items.OrderByDescending(i => i.y).Where(i => i.button != null).Select(i => i.button).ToList();
-        var lines = items.OrderByDescending(i => i.y).Select(i => i.button == null ? "    " + i.line : "[" + (buttons.IndexOf(i.button) + 1) + "] " + i.line);
+        items = items.OrderByDescending(i => i.y).ToList();
+        buttons = items.Where(i => i.button != null).Select(i => i.button).ToList();
+        var lines = items.Select(i => i.button == null ? "    " + i.line : "[" + (buttons.IndexOf(i.button) + 1) + "] " + i.line);
         return "-- " + Engine.time.ToString("0.00") + " s --\n" + string.Join("\n", lines) + "\n" + Music();
     }
 
