@@ -48,14 +48,16 @@ namespace FMOD.Studio
 
         public bool isValid() => playback != null && !(playback.released && !playback.playing);
 
+        RESULT Check() => isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+
         RESULT Do(global::System.Action<Playback> change)
         {
-            if (!isValid())
+            RESULT result = Check();
+            if (result == RESULT.OK)
             {
-                return RESULT.ERR_INVALID_HANDLE;
+                change(playback);
             }
-            change(playback);
-            return RESULT.OK;
+            return result;
         }
 
         public RESULT start() => Do(p => p.playing = true);
@@ -67,7 +69,7 @@ namespace FMOD.Studio
         public RESULT getVolume(out float volume)
         {
             volume = isValid() ? playback.volume : 0;
-            return Do(p => { });
+            return Check();
         }
 
         public RESULT getParameterByName(string name, out float value)
@@ -79,13 +81,13 @@ namespace FMOD.Studio
         public RESULT getPlaybackState(out PLAYBACK_STATE state)
         {
             state = isValid() && playback.playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
-            return Do(p => { });
+            return Check();
         }
 
         public RESULT getDescription(out EventDescription description)
         {
             description = new EventDescription { path = playback?.path };
-            return Do(p => { });
+            return Check();
         }
     }
 
