@@ -175,7 +175,7 @@ public class ButtonGenerator : MonoBehaviour
             // replaced by a later trigger.
             foreach (LocStoryState nextState in nextStateButtons[i].nextStates)
             {
-                if (buttonPrefab == buttonList.genericButtonPrefab || buttonList.uniqueButtonPrefab)
+                if (buttonPrefab == buttonList.genericButtonPrefab || buttonPrefab == buttonList.uniqueButtonPrefab)
                 {                   
                     if (nextState.isTrigger == true)
                     {

@@ -33,6 +33,7 @@ public class MusicUpdater : MonoBehaviour
             {
                 currentMusicEventRef = menuMusicEvent;
                 StopStoryMusic();
+                currentMusicState.release();
                 currentMusicState = RuntimeManager.CreateInstance(menuMusicEvent);
                 currentMusicState.start();
                 menuMusicActivated = true;

@@ -12,10 +12,10 @@ public static class SaveSystem
     {
         string path = Application.persistentDataPath + "/TheLocrian.saveFile";
         Debug.Log(path);
-        FileStream stream = new FileStream(path, FileMode.Create);
-        BinaryWriter writer = new BinaryWriter(stream);
-
+        // The data is read before the file is opened, so a failed read leaves the last save whole.
         PlayerData data = new PlayerData(dataUpdater);
+        using FileStream stream = new FileStream(path, FileMode.Create);
+        BinaryWriter writer = new BinaryWriter(stream);
 
         // A null state name is written as an empty string, so the read order on load still lines
         // up.
@@ -41,7 +41,7 @@ public static class SaveSystem
         string path = Application.persistentDataPath + "/TheLocrian.saveFile";
         if (File.Exists(path))
         {
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
             BinaryReader reader = new BinaryReader(stream);
 
             string stateName = reader.ReadString();

@@ -64,6 +64,9 @@ public class JobTests
         Assert.Equal("Start", loaded.currentStateName);
         Assert.Equal(data.storyParamsLookup, loaded.storyParams);
         Assert.Equal(2, loaded.storyParams[Epochs.EPOCH0]);
+        data.currentState = null;
+        Assert.Throws<System.NullReferenceException>(data.SaveData);
+        Assert.Equal("Start", Saved());
     }
 
     [Fact]
