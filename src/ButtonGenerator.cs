@@ -18,8 +18,8 @@ public class ButtonGenerator : MonoBehaviour
     private Button buttonPrefab;
     private Color previousButtonColor = Color.white;
     private Color previousButtonTextColor = Color.black;
-    private bool previousUsingStartingColor;
-    private bool previousTextUsingStartingColor;
+    private bool previousUsingFirstTargetColor;
+    private bool previousTextUsingFirstTargetColor;
     private bool previousColorInverting;
     private LocStoryState.NextStateButton[] nextStateButtons;
     private List<LocStoryState> potentialTriggerNextStates = new List<LocStoryState>();
@@ -28,7 +28,7 @@ public class ButtonGenerator : MonoBehaviour
     private bool triggerStateSet;
     private int buttonsCreated; 
     public bool buttonsFinishedCreating;
-    private bool previousBorderUsingStartingColor;
+    private bool previousBorderUsingFirstTargetColor;
 
     private void Awake()
     {
@@ -69,29 +69,29 @@ public class ButtonGenerator : MonoBehaviour
 
         if (buttons.Length > 0)
         {
-            Button lastButton = null;
-            bool colorNotSet = false;
-            // Only the first button with InvertColor is kept, despite the variable name.
+            Button firstInvertingButton = null;
+            bool invertingButtonFound = false;
+            // Only the first button with InvertColor is kept.
             foreach (Button button in buttons)
             {
-                if (colorNotSet == false)
+                if (invertingButtonFound == false)
                 {
                     if (button.GetComponent<InvertColor>() != null)
                     {
-                        lastButton = button;
-                        colorNotSet = true;
+                        firstInvertingButton = button;
+                        invertingButtonFound = true;
                     }
                 }
             }
 
-            if (lastButton != null)
+            if (firstInvertingButton != null)
             {
-                previousButtonColor = lastButton.GetComponent<Image>().color;
-                previousUsingStartingColor = lastButton.GetComponent<InvertColor>().usingFirstTargetColor;
-                previousColorInverting = lastButton.GetComponent<InvertColor>().inverting;
-                TextMeshProUGUI buttonText = lastButton.GetComponentInChildren<TextMeshProUGUI>();
+                previousButtonColor = firstInvertingButton.GetComponent<Image>().color;
+                previousUsingFirstTargetColor = firstInvertingButton.GetComponent<InvertColor>().usingFirstTargetColor;
+                previousColorInverting = firstInvertingButton.GetComponent<InvertColor>().inverting;
+                TextMeshProUGUI buttonText = firstInvertingButton.GetComponentInChildren<TextMeshProUGUI>();
                 previousButtonTextColor = buttonText.color;
-                previousTextUsingStartingColor = buttonText.GetComponent<InvertColor>().usingFirstTargetColor;
+                previousTextUsingFirstTargetColor = buttonText.GetComponent<InvertColor>().usingFirstTargetColor;
             }
         }
 
@@ -208,12 +208,12 @@ public class ButtonGenerator : MonoBehaviour
     private void SetColorInversion(Button instantiatedButton)
     {
         instantiatedButton.GetComponent<Image>().color = previousButtonColor;
-        instantiatedButton.GetComponent<InvertColor>().usingFirstTargetColor = previousUsingStartingColor;
+        instantiatedButton.GetComponent<InvertColor>().usingFirstTargetColor = previousUsingFirstTargetColor;
         instantiatedButton.GetComponent<InvertColor>().inverting = previousColorInverting;
 
         TextMeshProUGUI buttonText = instantiatedButton.GetComponentInChildren<TextMeshProUGUI>();
         buttonText.color = previousButtonTextColor;
-        buttonText.GetComponent<InvertColor>().usingFirstTargetColor = previousUsingStartingColor;
+        buttonText.GetComponent<InvertColor>().usingFirstTargetColor = previousUsingFirstTargetColor;
         buttonText.GetComponent<InvertColor>().inverting = previousColorInverting;
     }
 
