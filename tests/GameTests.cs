@@ -5,10 +5,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Each job of the game played through the player's own scenes. The engine's state is static, so
+/// The game played through the player's own scenes. The engine's state is static, so
 /// these tests run one at a time, each from a fresh game.
 /// </summary>
-public class JobTests
+public class GameTests
 {
     static readonly string folder = Path.Combine(Path.GetTempPath(), "player-tests");
 
